@@ -1,0 +1,10 @@
+namespace SmartPriceChecker.Models
+{
+    public class CookiesViewModel
+    {
+        /// <summary>
+        /// Lower-case name kept as is, since bound names must match.
+        /// </summary>
+        public string logoFilePath { get; set; }
+    }
+}

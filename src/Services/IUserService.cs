@@ -1,0 +1,8 @@
+namespace SmartPriceChecker.Services
+{
+    public interface IUserService
+    {
+        string GetUserId();
+        bool IsAuthenticated();
+    }
+}
