@@ -829,7 +829,7 @@ namespace SmartPriceChecker.SmartUpdater
                         // The script must sit in the same folder as ProgramPath. If the file is
                         // missing, the row is passed over: it stays 'N' and its count is
                         // unchanged.
-                        string sqlPath = Path.GetDirectoryName(SmartUpdaterInfo.Instance().ProgramPath) + "\\" + dataRow["ScriptFileName"].ToString();
+                        string sqlPath = Path.Combine(Path.GetDirectoryName(SmartUpdaterInfo.Instance().ProgramPath), dataRow["ScriptFileName"].ToString());
                         if (File.Exists(sqlPath))
                         {
                             // GO is a batch separator understood by SQL tools, not by the server,

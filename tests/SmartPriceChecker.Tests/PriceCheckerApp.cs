@@ -1,0 +1,34 @@
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.Hosting;
+
+// The working folder and the console are the process's own, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SmartPriceChecker.Tests
+{
+    /// <summary>
+    /// The program started by its own Program, in a working folder of its own (where the SQL Server
+    /// stand-in keeps its database), with the given answers typed on the console.
+    /// </summary>
+    public class PriceCheckerApp : WebApplicationFactory<Program>
+    {
+        public PriceCheckerApp(string? folder = null, string answers = "Y\n")
+        {
+            Folder = folder ?? Directory.CreateTempSubdirectory("pricechecker-").FullName;
+            Input = new StringReader(answers);
+        }
+
+        public string Folder { get; }
+
+        public StringReader Input { get; }
+
+        protected override IHost CreateHost(IHostBuilder builder)
+        {
+            // The factory finds the program's content root through this file, in the working folder.
+            File.Copy(Path.Combine(AppContext.BaseDirectory, "MvcTestingAppManifest.json"), Path.Combine(Folder, "MvcTestingAppManifest.json"), true);
+            Directory.SetCurrentDirectory(Folder);
+            Console.SetIn(Input);
+            return base.CreateHost(builder);
+        }
+    }
+}
