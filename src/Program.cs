@@ -27,6 +27,10 @@ builder.Services.AddHttpContextAccessor();
 
 var app = builder.Build();
 
+if (!app.Environment.IsDevelopment())
+{
+    app.UseExceptionHandler("/Home/Error");
+}
 app.UseStaticFiles();
 app.UseRouting();
 app.UseAuthentication();

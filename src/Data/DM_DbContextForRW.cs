@@ -16,5 +16,20 @@ namespace SmartPriceChecker.Data
 
         public DbSet<AcPriceCheckerSettings> AcPriceCheckerSettings { get; set; }
         public DbSet<AcPriceCheckerCarouselImage> AcPriceCheckerCarouselImage { get; set; }
+
+        protected override void OnModelCreating(ModelBuilder builder)
+        {
+            base.OnModelCreating(builder);
+
+            // SettingsRepository stores null for an unset theme, logo, video or font size.
+            builder.Entity<AcPriceCheckerSettings>(settings =>
+            {
+                settings.Property(x => x.ThemeName).IsRequired(false);
+                settings.Property(x => x.LogoFilePath).IsRequired(false);
+                settings.Property(x => x.VideoFilePath).IsRequired(false);
+                settings.Property(x => x.PopModalFontSize).IsRequired(false);
+                settings.Property(x => x.PopModalPriceFontSize).IsRequired(false);
+            });
+        }
     }
 }

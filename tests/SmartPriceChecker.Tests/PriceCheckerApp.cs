@@ -8,19 +8,13 @@ namespace SmartPriceChecker.Tests
 {
     /// <summary>
     /// The program started by its own Program, in a working folder of its own (where the SQL Server
-    /// stand-in keeps its database), with the given answers typed on the console.
+    /// stand-in keeps its database), with Y typed on the console for the upgrade it offers.
     /// </summary>
     public class PriceCheckerApp : WebApplicationFactory<Program>
     {
-        public PriceCheckerApp(string? folder = null, string answers = "Y\n")
-        {
-            Folder = folder ?? Directory.CreateTempSubdirectory("pricechecker-").FullName;
-            Input = new StringReader(answers);
-        }
+        public string Folder { get; init; } = Directory.CreateTempSubdirectory("pricechecker-").FullName;
 
-        public string Folder { get; }
-
-        public StringReader Input { get; }
+        public StringReader Input { get; } = new StringReader("Y\n");
 
         protected override IHost CreateHost(IHostBuilder builder)
         {

@@ -29,7 +29,7 @@ namespace SmartPriceChecker.Tests
                 folder = first.Folder;
             }
 
-            using var second = new PriceCheckerApp(folder);
+            using var second = new PriceCheckerApp { Folder = folder };
             var again = await second.CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false }).GetAsync("/Settings/Home");
 
             Assert.Equal(HttpStatusCode.Redirect, again.StatusCode);
