@@ -20,6 +20,7 @@ builder.Services.AddDbContext<DM_DbContextForRW>(options => options.UseSqlServer
 builder.Services.AddIdentity<ApplicationUser, IdentityRole>()
     .AddEntityFrameworkStores<DM_DbContextForRW>()
     .AddClaimsPrincipalFactory<ApplicationUserClaimsPrincipalFactory>();
+builder.Services.ConfigureApplicationCookie(options => options.LoginPath = "/Account/Login");
 builder.Services.AddScoped<IAccountRepository, AccountRepository>();
 builder.Services.AddScoped<ISettingsRepository, SettingsRepository>();
 builder.Services.AddScoped<IUserService, UserService>();
