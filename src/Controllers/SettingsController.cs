@@ -89,6 +89,7 @@ namespace SmartPriceChecker.Controllers
 
             vm.LogoFilePath =  filePath.ToString();
             vm.IsPlaybackVideoActive = data.IsPlaybackVideoActive;
+            vm.IsPopUpModalImageActive = data.IsPopUpModalImageActive;
 
             await _settingsRepository.Update(vm);
             return RedirectToAction(nameof(UpdateLogo), new { vm, isSuccess = true });
@@ -124,6 +125,7 @@ namespace SmartPriceChecker.Controllers
             vm.Id = 1;
             SettingsViewModel data = await _settingsRepository.GetAsync(1);
             vm.IsPlaybackVideoActive = data.IsPlaybackVideoActive;
+            vm.IsPopUpModalImageActive = data.IsPopUpModalImageActive;
 
             try
             {
@@ -237,6 +239,7 @@ namespace SmartPriceChecker.Controllers
             }
 
             vm.VideoFilePath = filePath.ToString();
+            vm.IsPopUpModalImageActive = (await _settingsRepository.GetAsync(1)).IsPopUpModalImageActive;
             await _settingsRepository.Update(vm);
             return RedirectToAction(nameof(UpdatePlaybackVideo),new { vm, isSuccess = true});
         }
@@ -257,6 +260,7 @@ namespace SmartPriceChecker.Controllers
         public async Task<IActionResult> PopUpModalUpdate(SettingsViewModel vm)
         {
             vm.Id = 1;
+            vm.IsPlaybackVideoActive = (await _settingsRepository.GetAsync(1)).IsPlaybackVideoActive;
             await _settingsRepository.Update(vm);
             return RedirectToAction(nameof(UpdatePopUpModal), new { vm, isSuccess = true });
         }

@@ -1,5 +1,5 @@
 using System.Net;
-using Microsoft.AspNetCore.Mvc.Testing;
+using static SmartPriceChecker.Tests.PriceCheckerApp;
 
 namespace SmartPriceChecker.Tests
 {
@@ -12,28 +12,17 @@ namespace SmartPriceChecker.Tests
             _app = app;
         }
 
-        private HttpClient NewBrowser() => _app.CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false });
-
-        private static Task<HttpResponseMessage> Post(HttpClient browser, string path, params (string Name, string Value)[] fields)
-            => browser.PostAsync(path, new FormUrlEncodedContent(fields.Select(f => KeyValuePair.Create(f.Name, f.Value))));
-
-        private static Task<HttpResponseMessage> SignUp(HttpClient browser, string email, string password, string confirmPassword)
-            => Post(browser, "/Account/SignUp", ("FirstName", "Ada"), ("LastName", "Lovelace"), ("Email", email), ("Password", password), ("ConfirmPassword", confirmPassword));
-
-        private static Task<HttpResponseMessage> LogIn(HttpClient browser, string email, string password)
-            => Post(browser, "/Account/Login?returnUrl=%2FSettings%2FHome", ("Email", email), ("Password", password));
-
         [Fact]
         public async Task SignUpThenLogInReachesTheSettingsGreetedByFirstName()
         {
-            var browser = NewBrowser();
+            var browser = _app.NewBrowser();
 
             var signedUp = await SignUp(browser, "ada@shop.test", "Secret#1", "Secret#1");
             Assert.Equal("/Account/Login", signedUp.Headers.Location!.ToString());
             var loggedIn = await LogIn(browser, "ada@shop.test", "Secret#1");
 
             Assert.Equal("/Settings/Home", loggedIn.Headers.Location!.ToString());
-            string page = await browser.GetStringAsync("/Account/ChangePassword");
+            string page = await browser.GetStringAsync("/Settings/Home");
             Assert.Contains("Hello, Ada", page);
             Assert.Contains("Log out", page);
         }
@@ -41,7 +30,7 @@ namespace SmartPriceChecker.Tests
         [Fact]
         public async Task RefusesAnUnconfirmedPasswordAndAWrongPassword()
         {
-            var browser = NewBrowser();
+            var browser = _app.NewBrowser();
 
             var unconfirmed = await SignUp(browser, "grace@shop.test", "Secret#1", "Secret#2");
             Assert.Equal(HttpStatusCode.OK, unconfirmed.StatusCode);
@@ -61,23 +50,23 @@ namespace SmartPriceChecker.Tests
         [Fact]
         public async Task ChangePasswordMakesTheOldOneFailAndTheNewOneWork()
         {
-            var browser = NewBrowser();
+            var browser = _app.NewBrowser();
             await SignUp(browser, "alan@shop.test", "Secret#1", "Secret#1");
             await LogIn(browser, "alan@shop.test", "Secret#1");
 
             var changed = await Post(browser, "/Account/ChangePassword", ("CurrentPassword", "Secret#1"), ("NewPassword", "Better#2"), ("ConfirmNewPassword", "Better#2"));
 
             Assert.Contains("Your password has been changed.", await changed.Content.ReadAsStringAsync());
-            var old = await LogIn(NewBrowser(), "alan@shop.test", "Secret#1");
+            var old = await LogIn(_app.NewBrowser(), "alan@shop.test", "Secret#1");
             Assert.Equal(HttpStatusCode.OK, old.StatusCode);
-            var renewed = await LogIn(NewBrowser(), "alan@shop.test", "Better#2");
+            var renewed = await LogIn(_app.NewBrowser(), "alan@shop.test", "Better#2");
             Assert.Equal(HttpStatusCode.Redirect, renewed.StatusCode);
         }
 
         [Fact]
         public async Task LogOutSendsTheSettingsBackToTheLogInPage()
         {
-            var browser = NewBrowser();
+            var browser = _app.NewBrowser();
             await SignUp(browser, "edsger@shop.test", "Secret#1", "Secret#1");
             await LogIn(browser, "edsger@shop.test", "Secret#1");
             Assert.Equal(HttpStatusCode.OK, (await browser.GetAsync("/Account/ChangePassword")).StatusCode);

@@ -24,5 +24,25 @@ namespace SmartPriceChecker.Tests
             Console.SetIn(Input);
             return base.CreateHost(builder);
         }
+
+        public HttpClient NewBrowser() => CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false });
+
+        public static Task<HttpResponseMessage> Post(HttpClient browser, string path, params (string Name, string Value)[] fields)
+            => browser.PostAsync(path, new FormUrlEncodedContent(fields.Select(f => KeyValuePair.Create(f.Name, f.Value))));
+
+        public static Task<HttpResponseMessage> SignUp(HttpClient browser, string email, string password, string confirmPassword)
+            => Post(browser, "/Account/SignUp", ("FirstName", "Ada"), ("LastName", "Lovelace"), ("Email", email), ("Password", password), ("ConfirmPassword", confirmPassword));
+
+        public static Task<HttpResponseMessage> LogIn(HttpClient browser, string email, string password)
+            => Post(browser, "/Account/Login?returnUrl=%2FSettings%2FHome", ("Email", email), ("Password", password));
+
+        public async Task<HttpClient> SignedInBrowser()
+        {
+            var browser = NewBrowser();
+            string email = Guid.NewGuid().ToString("N") + "@shop.test";
+            await SignUp(browser, email, "Secret#1", "Secret#1");
+            await LogIn(browser, email, "Secret#1");
+            return browser;
+        }
     }
 }
