@@ -1,6 +1,5 @@
 using System.Diagnostics;
 using System.Net;
-using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using SmartPriceChecker.Data;
@@ -15,8 +14,7 @@ namespace SmartPriceChecker.Tests
             string folder;
             using (var first = new PriceCheckerApp())
             {
-                var client = first.CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false });
-                var response = await client.GetAsync("/Settings/Home");
+                var response = await first.NewBrowser().GetAsync("/Settings/Home");
 
                 Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
                 Assert.Contains("/Account/Login", response.Headers.Location!.ToString());
@@ -30,7 +28,7 @@ namespace SmartPriceChecker.Tests
             }
 
             using var second = new PriceCheckerApp { Folder = folder };
-            var again = await second.CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false }).GetAsync("/Settings/Home");
+            var again = await second.NewBrowser().GetAsync("/Settings/Home");
 
             Assert.Equal(HttpStatusCode.Redirect, again.StatusCode);
             Assert.Equal("Y", second.Input.ReadLine());
