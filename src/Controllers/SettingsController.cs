@@ -27,6 +27,10 @@ namespace SmartPriceChecker.Controllers
 
         private readonly ISettingsRepository _settingsRepository;
 
+        // Only these file types are kept in the web root, where they are served to every visitor.
+        private static readonly string[] _imageExtensions = { ".png", ".jpg", ".jpeg", ".gif", ".bmp", ".webp" };
+        private static readonly string[] _videoExtensions = { ".mp4", ".m4v", ".webm", ".ogv", ".ogg", ".mov" };
+
         public SettingsController(ILogger<SettingsController> logger, DM_DbContext dbContext, IWebHostEnvironment webHostEnvironment, DM_DbContextForRW dbContextForRW, ISettingsRepository settingsRepository)
         {
             _logger = logger;
@@ -58,6 +62,11 @@ namespace SmartPriceChecker.Controllers
 
         public async Task<IActionResult> LogoUpload(IFormFile file)
         {
+            if (file != null && !_imageExtensions.Contains(Path.GetExtension(file.FileName).ToLower()))
+            {
+                return RedirectToAction(nameof(UpdateLogo), new { isSuccess = false });
+            }
+
             string filePath = "";
             SettingsViewModel vm = new SettingsViewModel();
 
@@ -139,8 +148,9 @@ namespace SmartPriceChecker.Controllers
                     return RedirectToAction(nameof(UpdateTheme), new { isSuccess = false });
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                _logger.LogError(ex, "The theme could not be saved.");
                 return RedirectToAction(nameof(UpdateTheme), new { isSuccess = false });
             }
         }
@@ -160,6 +170,11 @@ namespace SmartPriceChecker.Controllers
         [HttpPost]
         public async Task<IActionResult> AddCarouselImage(SettingsViewModel vm)
         {
+            if (vm.CarouselFiles != null && vm.CarouselFiles.Any(file => !_imageExtensions.Contains(Path.GetExtension(file.FileName).ToLower())))
+            {
+                return RedirectToAction(nameof(UpdateCarouselImages), new { isSuccess = false });
+            }
+
             if (vm.CarouselFiles != null)
             {
                 string folder = "upload/carousel/";
@@ -212,6 +227,11 @@ namespace SmartPriceChecker.Controllers
 
         public async Task<IActionResult> PlaybackVideoUpdate(IFormFile file, SettingsViewModel vm)
         {
+            if (file != null && !_videoExtensions.Contains(Path.GetExtension(file.FileName).ToLower()))
+            {
+                return RedirectToAction(nameof(UpdatePlaybackVideo), new { isSuccess = false });
+            }
+
             string filePath = "";
             vm.Id = 1;
 

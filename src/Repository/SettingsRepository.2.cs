@@ -7,7 +7,7 @@ namespace SmartPriceChecker.Repository
 {
 
     /// <summary>
-    /// Kiosk settings are kept as a single row. Creation reads it back as id 1, and carousel images
+    /// Kiosk settings are kept as a single row. Creation reads back the new row, and carousel images
     /// are always attached to setting 1.
     /// </summary>
     public class SettingsRepository : ISettingsRepository
@@ -25,11 +25,12 @@ namespace SmartPriceChecker.Repository
 
         /// <summary>
         /// Replaces every carousel image of setting 1 with the model's list. An empty list leaves
-        /// the carousel empty. The deletion is saved before the new rows are added, so a failure
-        /// while adding leaves no images. Always returns 1.
+        /// the carousel empty. The deletion is saved before the new rows are added, in the same
+        /// transaction, so a failure while adding leaves the old images. Always returns 1.
         /// </summary>
         public async Task<int> CreateCarousel(SettingsViewModel model)
         {
+            using var transaction = await _dbContextForRW.Database.BeginTransactionAsync();
             var settingsData = new List<AcPriceCheckerCarouselImage>();
             settingsData = await _dbContextForRW.AcPriceCheckerCarouselImage.ToListAsync();
             // Deletion runs only when the table holds any image rows, and it removes only rows
@@ -53,6 +54,7 @@ namespace SmartPriceChecker.Repository
                 await _dbContextForRW.AcPriceCheckerCarouselImage.AddAsync(item);
             }
             await _dbContextForRW.SaveChangesAsync();
+            await transaction.CommitAsync();
             return 1;
 
         }
@@ -214,8 +216,7 @@ namespace SmartPriceChecker.Repository
             }
             else
             {
-                // The created row is read back as id 1, whatever id was requested, and
-                // CarouselImages is not set.
+                // The created row is read back by its own id, and CarouselImages is not set.
                 viewModel = await CreateSettingsDataAndReturnModel(viewModel);
 
             }
@@ -225,8 +226,7 @@ namespace SmartPriceChecker.Repository
 
         /// <summary>
         /// Inserts a default row: no theme, logo or video, playback timeout 0, both flags on, fonts
-        /// "40"/"60", and pop-up timeout 4. It then reloads id 1, expecting the insert to have
-        /// taken that identity.
+        /// "40"/"60", and pop-up timeout 4. It then reloads the row by the id the insert gave it.
         /// </summary>
         public async Task<SettingsViewModel> CreateSettingsDataAndReturnModel(SettingsViewModel vm)
         {
@@ -247,7 +247,7 @@ namespace SmartPriceChecker.Repository
             await _dbContextForRW.SaveChangesAsync();
             var result = await _dbContextForRW.AcPriceCheckerSettings
             .Include(x => x.carouselImage)
-            .FirstOrDefaultAsync(x => x.Id == 1);
+            .FirstOrDefaultAsync(x => x.Id == settingsData.Id);
 
             vm = new SettingsViewModel
             {

@@ -23,6 +23,7 @@ namespace SmartPriceChecker.Repository
         /// </summary>
         public async Task<int> CreateCarousel(SettingsViewModel model)
         {
+            using var transaction = await _dbContextForRW.Database.BeginTransactionAsync();
             List<AcPriceCheckerCarouselImage> carouselListEntity = new List<AcPriceCheckerCarouselImage>();
             carouselListEntity = await _dbContextForRW.AcPriceCheckerCarouselImage.ToListAsync();
 
@@ -52,9 +53,10 @@ namespace SmartPriceChecker.Repository
                 await _dbContextForRW.AcPriceCheckerCarouselImage.AddAsync(img);
             }
 
-            // The delete above already saved on its own, so a failure here leaves the old images
-            // removed and no new ones stored.
+            // The delete above already saved on its own, but inside the same transaction, so a
+            // failure here leaves the old images in place.
             await _dbContextForRW.SaveChangesAsync();
+            await transaction.CommitAsync();
             return 1;
         }
 
@@ -225,9 +227,8 @@ namespace SmartPriceChecker.Repository
             await _dbContextForRW.AcPriceCheckerSettings.AddAsync(newSettings);
             await _dbContextForRW.SaveChangesAsync();
 
-            // Reads back id 1, not the new row's id, so this assumes the insert got identity 1,
-            // which holds only on an empty table.
-            var entity = await _dbContextForRW.AcPriceCheckerSettings.Include(x => x.carouselImage).FirstOrDefaultAsync(x => x.Id == 1);
+            // Reads back the new row by the id the insert gave it.
+            var entity = await _dbContextForRW.AcPriceCheckerSettings.Include(x => x.carouselImage).FirstOrDefaultAsync(x => x.Id == newSettings.Id);
             vm = new SettingsViewModel()
             {
                 Id = entity.Id,

@@ -17,17 +17,18 @@ namespace SmartPriceChecker.Repository
 
         /// <summary>
         /// Replaces the whole carousel of setting 1. Existing rows are deleted and saved first,
-        /// then the new rows are added and saved in a second call. An empty CarouselImages list
-        /// leaves the carousel empty. Always returns 1.
+        /// then the new rows are added and saved in a second call, both in one transaction. An
+        /// empty CarouselImages list leaves the carousel empty. Always returns 1.
         /// </summary>
         public async Task<int> CreateCarousel(SettingsViewModel model)
         {
+            using var transaction = await _dbContextForRW.Database.BeginTransactionAsync();
             List<AcPriceCheckerCarouselImage> carouselRow = new List<AcPriceCheckerCarouselImage>();
             carouselRow = await _dbContextForRW.AcPriceCheckerCarouselImage.ToListAsync();
             if (carouselRow.Count() > 0)
             {
-                // DeleteCarouselImage saves on its own, so this removal is committed before any
-                // new image is added.
+                // DeleteCarouselImage saves on its own, but the removal is committed only with the
+                // new images below.
                 await DeleteCarouselImage(1);
 
             }
@@ -47,6 +48,7 @@ namespace SmartPriceChecker.Repository
                 await _dbContextForRW.AcPriceCheckerCarouselImage.AddAsync(a);
             }
             await _dbContextForRW.SaveChangesAsync();
+            await transaction.CommitAsync();
             return 1;
         }
         /// <summary>
@@ -200,10 +202,9 @@ namespace SmartPriceChecker.Repository
             };
             await _dbContextForRW.AcPriceCheckerSettings.AddAsync(objAcPriceCheckerSettings);
             await _dbContextForRW.SaveChangesAsync();
-            // Reads back the row with Id 1 after saving. The returned model has no CarouselImages
-            // set.
+            // Reads back the new row after saving. The returned model has no CarouselImages set.
             var acPriceCheckerSettings = await _dbContextForRW.AcPriceCheckerSettings.Include(x => x.carouselImage)
-                .FirstOrDefaultAsync(x => x.Id == 1);
+                .FirstOrDefaultAsync(x => x.Id == objAcPriceCheckerSettings.Id);
 
             vm = new SettingsViewModel
             {

@@ -167,6 +167,23 @@ namespace SmartPriceChecker.Tests
         }
 
         [Fact]
+        public async Task UploadsThatAreNeitherImagesNorVideosAreRefused()
+        {
+            var browser = await _app.SignedInBrowser();
+            var before = await Stored();
+
+            foreach (var (path, field) in new[] { ("/Settings/LogoUpload", "file"), ("/Settings/PlaybackVideoUpdate", "file"), ("/Settings/AddCarouselImage", "CarouselFiles") })
+            {
+                var response = await PostFiles(browser, path, field, new[] { "notes.txt" });
+                Assert.DoesNotContain("Saved.", await browser.GetStringAsync(response.Headers.Location));
+            }
+
+            var stored = await Stored();
+            Assert.Equal((before.LogoFilePath, before.VideoFilePath), (stored.LogoFilePath, stored.VideoFilePath));
+            Assert.DoesNotContain(stored.CarouselImages, image => image.URL.EndsWith(".txt"));
+        }
+
+        [Fact]
         public async Task SavingOneScreenLeavesTheOtherScreensFlagAsItWas()
         {
             var browser = await _app.SignedInBrowser();
@@ -206,6 +223,19 @@ namespace SmartPriceChecker.Tests
             Assert.Equal(("41", "42", 6), (stored.PopModalFontSize, stored.PopModalPriceFontSize, stored.PopUpModalIdleTimeout));
             Assert.False(stored.IsPlaybackVideoActive);
             Assert.False(stored.IsPopUpModalImageActive);
+        }
+
+        [Fact]
+        public async Task GetAsyncOfAnIdWithoutARowReturnsTheRowItCreates()
+        {
+            using var scope = _app.Services.CreateScope();
+            await scope.ServiceProvider.GetRequiredService<ISettingsRepository>().GetAsync(1);
+            var repository = await RepositoryWithEverythingChanged(scope, flags: true);
+
+            var created = await repository.GetAsync(999);
+
+            Assert.NotEqual(1, created.Id);
+            Assert.Equal((null, "30"), (created.ThemeName, created.PopModalFontSize));
         }
 
         [Fact]
