@@ -217,7 +217,7 @@ namespace SmartPriceChecker.SmartUpdater
             }
             catch (Exception E)
             {
-                Console.WriteLine("SmartUpdaterInfo", String.Format("{0}", E.Message));
+                Console.WriteLine("SmartUpdaterInfo: {0}", E.Message);
             }
             finally
             {
@@ -258,7 +258,7 @@ namespace SmartPriceChecker.SmartUpdater
             }
             catch (Exception E)
             {
-                Console.WriteLine("SmartUpdaterInfo", String.Format("{0}", E.Message));
+                Console.WriteLine("SmartUpdaterInfo: {0}", E.Message);
             }
             finally
             {
@@ -296,7 +296,7 @@ namespace SmartPriceChecker.SmartUpdater
             }
             catch (Exception E)
             {
-                Console.WriteLine("SmartUpdaterInfo", String.Format("{0}", E.Message));
+                Console.WriteLine("SmartUpdaterInfo: {0}", E.Message);
             }
             finally
             {
@@ -336,7 +336,7 @@ namespace SmartPriceChecker.SmartUpdater
             }
             catch (Exception E)
             {
-                Console.WriteLine("SmartUpdaterInfo", String.Format("{0}", E.Message));
+                Console.WriteLine("SmartUpdaterInfo: {0}", E.Message);
             }
             finally
             {
@@ -388,7 +388,7 @@ namespace SmartPriceChecker.SmartUpdater
             }
             catch (Exception E)
             {
-                Console.WriteLine("SmartUpdaterInfo", String.Format("{0}", E.Message));
+                Console.WriteLine("SmartUpdaterInfo: {0}", E.Message);
             }
             finally
             {
@@ -472,7 +472,7 @@ namespace SmartPriceChecker.SmartUpdater
             }
             catch (Exception E)
             {
-                Console.WriteLine("SmartUpdaterInfo", String.Format("{0}", E.Message));
+                Console.WriteLine("SmartUpdaterInfo: {0}", E.Message);
             }
             finally
             {
@@ -528,12 +528,12 @@ namespace SmartPriceChecker.SmartUpdater
                         sss.AppendLine("Please perform database upgrade.");
 
                         Console.WriteLine(ss.ToString(), "Database Not Updated");
+                        Environment.Exit(0);
                         System.Diagnostics.Process.Start(new ProcessStartInfo
                         {
                             FileName = Path.ChangeExtension(System.Reflection.Assembly.GetEntryAssembly().Location, ".exe"),
                             UseShellExecute = true,
                         });
-                        Environment.Exit(0);
                     }
                 }
                 else if (vVersionInfo[0] == SmartUpdaterInfo.VersionStatus.ApplicationNotUpdate.ToString())
@@ -595,12 +595,12 @@ namespace SmartPriceChecker.SmartUpdater
                         Console.WriteLine("Database version: " + vVersionInfo[1].ToString());
                         Console.WriteLine("Application version: " + SmartUpdaterInfo.ProductVersion + " Build" + SmartUpdaterInfo.ProductBuild + "\n");
                         Console.WriteLine("Please perform database upgrade.");
+                        Environment.Exit(0);
                         System.Diagnostics.Process.Start(new ProcessStartInfo
                         {
                             FileName = Path.ChangeExtension(System.Reflection.Assembly.GetEntryAssembly().Location, ".exe"),
                             UseShellExecute = true,
                         });
-                        Environment.Exit(0);
                     }
                 }
 
@@ -674,9 +674,11 @@ namespace SmartPriceChecker.SmartUpdater
                         return;
                     }
                 }
-                catch (Exception E)
+                catch (Exception)
                 {
-                    Console.WriteLine("SmartUpdater.exe Not Found", E);
+                    // The scripts could not be checked: the outer catch reports it and ends the
+                    // program.
+                    throw;
                 }
                 finally
                 {
@@ -707,8 +709,8 @@ namespace SmartPriceChecker.SmartUpdater
             // Ordinal string comparison of "Version Build Build" text, not numeric. Example:
             // "2023.1 Build 0003" > "2023.1 Build 0000" because '3' > '0' at the last differing
             // character. It only orders correctly while versions keep the same width and builds
-            // stay four digits.
-            vSb.AppendLine("AND (ProductVersion + ' Build ' + ProductBuild) > @SystemCurrentVersionWithBuildNumber ");
+            // stay four digits. A script of the database's own version and build is still run.
+            vSb.AppendLine("AND (ProductVersion + ' Build ' + ProductBuild) >= @SystemCurrentVersionWithBuildNumber ");
             vSb.AppendLine("ORDER BY ProductVersion, ProductBuild, ScriptSeq");
 
             IConfigurationRoot vConfiguration = new ConfigurationBuilder().AddJsonFile("appsettings.json").Build();
@@ -763,11 +765,9 @@ namespace SmartPriceChecker.SmartUpdater
 
                     if (File.Exists(x))
                     {
-                        // Splits the file on lines starting with GO, because GO is a batch
-                        // separator for SQL tools and is not valid T-SQL for SqlCommand. With
-                        // IgnoreCase and Multiline, any line beginning with "go", such as a "GOTO"
-                        // or a word at the start of a line, also splits there.
-                        Regex r = new Regex(@"^GO", RegexOptions.IgnoreCase | RegexOptions.Multiline);
+                        // Splits the file on lines holding only GO, because GO is a batch
+                        // separator for SQL tools and is not valid T-SQL for SqlCommand.
+                        Regex r = new Regex(@"^GO\s*$", RegexOptions.IgnoreCase | RegexOptions.Multiline);
                         string[] s = r.Split(File.ReadAllText(x));
                         int i = 1;
                         int j = s.Length;
@@ -833,7 +833,7 @@ namespace SmartPriceChecker.SmartUpdater
             }
             catch (Exception E)
             {
-                Console.WriteLine("SmartUpdater.exe Not Found", E);
+                Console.WriteLine("SmartUpdaterInfo: {0}", E.Message);
             }
             finally
             {

@@ -228,7 +228,7 @@ namespace SmartPriceChecker.SmartUpdater
                 }
                 catch (Exception ex)
                 {
-                    Console.WriteLine("SmartUpdaterInfo", string.Format("{0}", ex.Message));
+                    Console.WriteLine("SmartUpdaterInfo: {0}", ex.Message);
                 }
                 finally
                 {
@@ -276,7 +276,7 @@ namespace SmartPriceChecker.SmartUpdater
                 }
                 catch (Exception ex)
                 {
-                    Console.WriteLine("SmartUpdaterInfo", string.Format("{0}", ex.Message));
+                    Console.WriteLine("SmartUpdaterInfo: {0}", ex.Message);
                 }
                 finally
                 {
@@ -295,8 +295,8 @@ namespace SmartPriceChecker.SmartUpdater
         {
 
             StringBuilder _strSQL = new StringBuilder();
-            // Seeds a row only when the table is completely empty. The seed uses the application's
-            // own version, so a new database first reports a match.
+            // Seeds a row only when the table is completely empty. The seed is the compatible version
+            // this program upgrades from, so a new database is first offered the upgrade.
             _strSQL.AppendLine("IF not exists (SELECT * FROM AcSystemPriceChecker)");
             _strSQL.AppendLine("BEGIN");
             _strSQL.AppendLine("INSERT INTO AcSystemPriceChecker(AcSystemID,SystemVersion,SystemBuildNumber,EditDate)");
@@ -314,15 +314,15 @@ namespace SmartPriceChecker.SmartUpdater
                     SqlCommand cmd = new SqlCommand(_strSQL.ToString(), conn);
 
                     cmd.Parameters.AddWithValue("AcSystemID", SmartUpdaterInfo.Instance().ProgramName);
-                    cmd.Parameters.AddWithValue("SystemVersion", SmartUpdaterInfo.ProductVersion);
-                    cmd.Parameters.AddWithValue("SystemBuildNumber", SmartUpdaterInfo.ProductBuild);
+                    cmd.Parameters.AddWithValue("SystemVersion", SmartUpdaterInfo.DynaModCompatibleVersion.Split(" Build ")[0]);
+                    cmd.Parameters.AddWithValue("SystemBuildNumber", SmartUpdaterInfo.DynaModCompatibleVersion.Split(" Build ")[1]);
 
                     cmd.CommandTimeout = 600;
                     cmd.ExecuteNonQuery();
                 }
                 catch (Exception ex)
                 {
-                    Console.WriteLine("SmartUpdaterInfo", string.Format("{0}", ex.Message));
+                    Console.WriteLine("SmartUpdaterInfo: {0}", ex.Message);
                 }
                 finally
                 {
@@ -372,7 +372,7 @@ namespace SmartPriceChecker.SmartUpdater
                 }
                 catch (Exception ex)
                 {
-                    Console.WriteLine("SmartUpdaterInfo", string.Format("{0}", ex.Message));
+                    Console.WriteLine("SmartUpdaterInfo: {0}", ex.Message);
                 }
                 finally
                 {
@@ -436,7 +436,7 @@ namespace SmartPriceChecker.SmartUpdater
                 }
                 catch (Exception ex)
                 {
-                    Console.WriteLine("SmartUpdaterInfo", string.Format("{0}", ex.Message));
+                    Console.WriteLine("SmartUpdaterInfo: {0}", ex.Message);
                 }
                 finally
                 {
@@ -533,7 +533,7 @@ namespace SmartPriceChecker.SmartUpdater
                 }
                 catch (Exception ex)
                 {
-                    Console.WriteLine("SmartUpdaterInfo", string.Format("{0}", ex.Message));
+                    Console.WriteLine("SmartUpdaterInfo: {0}", ex.Message);
                 }
                 finally
                 {
@@ -586,10 +586,9 @@ namespace SmartPriceChecker.SmartUpdater
                         sb.AppendFormat("Application version: {0} Build {1}{2}{2}", SmartUpdaterInfo.ProductVersion, SmartUpdaterInfo.ProductBuild, Environment.NewLine);
                         sb.AppendLine("Please perform database upgrade.");
                         Console.WriteLine(sb.ToString(), "Database Not Updated");
-                        // Starts the entry assembly again through the shell, then this process
-                        // exits with code 0.
-                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo { FileName = Assembly.GetEntryAssembly().Location, UseShellExecute = true });
+                        // This process exits with code 0 and is not started again.
                         Environment.Exit(0);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo { FileName = Assembly.GetEntryAssembly().Location, UseShellExecute = true });
                         Environment.Exit(0); //auto shut down
 
                     }
@@ -652,8 +651,8 @@ namespace SmartPriceChecker.SmartUpdater
                         Console.WriteLine("Database version: " + _isRightVersion[1].ToString());
                         Console.WriteLine("Application version: 2023.1 Build0000\n");
                         Console.WriteLine("Please perform database upgrade.");
-                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo { FileName = Assembly.GetEntryAssembly().Location, UseShellExecute = true });
                         Environment.Exit(0);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo { FileName = Assembly.GetEntryAssembly().Location, UseShellExecute = true });
                         Environment.Exit(0); //auto shutdown
                     }
                 }
@@ -741,11 +740,11 @@ namespace SmartPriceChecker.SmartUpdater
                             return;
                         }
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        // An exception here is only logged. VersionControl then returns normally
-                        // and startup continues.
-                        Console.WriteLine("SmartUpdater.exe Not Found", ex);
+                        // The scripts could not be checked: the outer catch reports it and ends
+                        // the program.
+                        throw;
                     }
                     finally
                     {
@@ -833,10 +832,10 @@ namespace SmartPriceChecker.SmartUpdater
                         if (File.Exists(sqlPath))
                         {
                             // GO is a batch separator understood by SQL tools, not by the server,
-                            // so the file is split at every line that starts with GO (any case).
+                            // so the file is split at every line that holds only GO (any case).
                             // Each piece is sent as its own command. The GO text itself is
                             // dropped.
-                            Regex regex = new Regex("^GO", RegexOptions.IgnoreCase | RegexOptions.Multiline);
+                            Regex regex = new Regex(@"^GO\s*$", RegexOptions.IgnoreCase | RegexOptions.Multiline);
                             string[] sqlStatments = regex.Split(File.ReadAllText(sqlPath));
 
                             string execErrMsg = string.Empty;
@@ -922,7 +921,7 @@ namespace SmartPriceChecker.SmartUpdater
                 }
                 catch (Exception ex)
                 {
-                    Console.WriteLine("SmartUpdater.exe Not Found", ex);
+                    Console.WriteLine("SmartUpdaterInfo: {0}", ex.Message);
                 }
                 finally
                 {

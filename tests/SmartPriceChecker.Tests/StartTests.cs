@@ -34,24 +34,58 @@ namespace SmartPriceChecker.Tests
             Assert.Equal("Y", second.Input.ReadLine());
         }
 
-        [Fact]
-        public async Task AnsweringNoOnAnOlderDatabaseRefusesAndExits()
+        /// <summary>
+        /// The built program started in a folder of its own, with the answer typed on its console:
+        /// its output until it exits, or until it listens, when it is stopped. The folder comes first
+        /// on the PATH, where a stand-in for the shell's opener says what it was asked to open.
+        /// </summary>
+        private static async Task<string> Run(string folder, string answer)
         {
+            File.WriteAllText(Path.Combine(folder, "xdg-open"), "#!/bin/sh\necho \"Opened: $*\"\n");
+            File.SetUnixFileMode(Path.Combine(folder, "xdg-open"), UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
             var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "SmartPriceChecker.dll"))
             {
-                WorkingDirectory = Directory.CreateTempSubdirectory("pricechecker-").FullName,
+                WorkingDirectory = folder,
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
             };
+            start.Environment["PATH"] = folder + Path.PathSeparator + start.Environment["PATH"];
+            start.Environment["ASPNETCORE_URLS"] = "http://127.0.0.1:0";
             using var program = Process.Start(start)!;
-            await program.StandardInput.WriteLineAsync("N");
-            string output = await program.StandardOutput.ReadToEndAsync().WaitAsync(TimeSpan.FromSeconds(60));
+            await program.StandardInput.WriteLineAsync(answer);
+            string output = "";
+            string? line;
+            while (!output.Contains("Now listening") && (line = await program.StandardOutput.ReadLineAsync().WaitAsync(TimeSpan.FromSeconds(60))) != null)
+            {
+                output += line + "\n";
+            }
+            program.Kill();
+            return output;
+        }
 
-            Assert.True(program.WaitForExit(10000));
+        [Fact]
+        public async Task AnsweringNoOnAnOlderDatabaseRefusesAndExits()
+        {
+            string output = await Run(Directory.CreateTempSubdirectory("pricechecker-").FullName, "N");
+
             Assert.Contains("Do you want to run the update script? (Y/N)", output);
             Assert.Contains("Unable to login to database that is not match with the application version.", output);
             Assert.Contains("Database version: 2021.3 Build 0000", output);
             Assert.DoesNotContain("Now listening", output);
+            Assert.DoesNotContain("Opened:", output);
+            Assert.DoesNotContain("Error", output);
+        }
+
+        [Fact]
+        public async Task ADatabaseThisProgramHasNeverRunOnIsOfferedTheUpgradeAndStarts()
+        {
+            string folder = Directory.CreateTempSubdirectory("pricechecker-").FullName;
+            File.WriteAllBytes(Path.Combine(folder, "DynaMod.db"), Array.Empty<byte>());
+
+            string output = await Run(folder, "Y");
+
+            Assert.Contains("Database version: 2021.3 Build 0000", output);
+            Assert.Contains("Now listening", output);
         }
     }
 }
