@@ -177,6 +177,9 @@ namespace AspNetCoreGeneratedDocument
                                             document.getElementById(""promoDateSection"").style.display = ""block"";
                                             document.getElementById(""productPromoDate"").innerText = ""Promo period: "" + data.promoStartDate + "" - "" + data.promoEndDate;
                                         }
+                                        else {
+                                            document.getElementById(""promoDateSection"").style.display = ""none"";
+                                        }
 
 
                                     } else {

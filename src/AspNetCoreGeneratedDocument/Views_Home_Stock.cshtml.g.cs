@@ -312,6 +312,14 @@ using SmartPriceChecker;
                     else{
                         console.log(""Null position value"");
                     }
+                }, function () {
+                    Swal.fire({
+                        icon: 'error',
+                        title: ""Sorry!"",
+                        html: 'Please allow this page to use your location.',
+                        showConfirmButton: false,
+                        timer: 2000
+                    })
                 });
             } else {
                 console.log(""Geolocation is not supported by this browser."");
