@@ -36,10 +36,11 @@ namespace SmartPriceChecker.Tests
 
         /// <summary>
         /// The built program started in a folder of its own, with the answer typed on its console:
-        /// its output until it exits, or until it listens, when it is stopped. The folder comes first
-        /// on the PATH, where a stand-in for the shell's opener says what it was asked to open.
+        /// its output until it exits, or until it listens, when it is stopped; and whether it exited
+        /// by itself. The folder comes first on the PATH, where a stand-in for the shell's opener
+        /// says what it was asked to open.
         /// </summary>
-        private static async Task<string> Run(string folder, string answer)
+        private static async Task<(string Output, bool Exited)> Run(string folder, string answer)
         {
             File.WriteAllText(Path.Combine(folder, "xdg-open"), "#!/bin/sh\necho \"Opened: $*\"\n");
             File.SetUnixFileMode(Path.Combine(folder, "xdg-open"), UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
@@ -59,15 +60,17 @@ namespace SmartPriceChecker.Tests
             {
                 output += line + "\n";
             }
+            bool exited = program.WaitForExit(output.Contains("Now listening") ? 0 : 10000);
             program.Kill();
-            return output;
+            return (output, exited);
         }
 
         [Fact]
         public async Task AnsweringNoOnAnOlderDatabaseRefusesAndExits()
         {
-            string output = await Run(Directory.CreateTempSubdirectory("pricechecker-").FullName, "N");
+            var (output, exited) = await Run(Directory.CreateTempSubdirectory("pricechecker-").FullName, "N");
 
+            Assert.True(exited);
             Assert.Contains("Do you want to run the update script? (Y/N)", output);
             Assert.Contains("Unable to login to database that is not match with the application version.", output);
             Assert.Contains("Database version: 2021.3 Build 0000", output);
@@ -82,7 +85,7 @@ namespace SmartPriceChecker.Tests
             string folder = Directory.CreateTempSubdirectory("pricechecker-").FullName;
             File.WriteAllBytes(Path.Combine(folder, "DynaMod.db"), Array.Empty<byte>());
 
-            string output = await Run(folder, "Y");
+            var (output, _) = await Run(folder, "Y");
 
             Assert.Contains("Database version: 2021.3 Build 0000", output);
             Assert.Contains("Now listening", output);
