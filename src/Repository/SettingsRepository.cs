@@ -23,9 +23,8 @@ namespace SmartPriceChecker.Repository
         public async Task<int> CreateCarousel(SettingsViewModel model)
         {
             using var transaction = await _dbContextForRW.Database.BeginTransactionAsync();
-            List<AcPriceCheckerCarouselImage> carouselRow = new List<AcPriceCheckerCarouselImage>();
-            carouselRow = await _dbContextForRW.AcPriceCheckerCarouselImage.ToListAsync();
-            if (carouselRow.Count() > 0)
+            List<AcPriceCheckerCarouselImage> carouselRow = await _dbContextForRW.AcPriceCheckerCarouselImage.ToListAsync();
+            if (carouselRow.Count > 0)
             {
                 // DeleteCarouselImage saves on its own, but the removal is committed only with the
                 // new images below.
@@ -77,7 +76,7 @@ namespace SmartPriceChecker.Repository
 
                     }).ToList()
 
-                }).FirstOrDefaultAsync(); ;
+                }).FirstOrDefaultAsync();
             return setting;
         }
         /// <summary>
@@ -87,24 +86,24 @@ namespace SmartPriceChecker.Repository
         /// </summary>
         public async Task<SettingsViewModel> Update(SettingsViewModel model)
         {
-            var Appset = await _dbContextForRW.AcPriceCheckerSettings.FirstOrDefaultAsync(x => x.Id == model.Id);
-            if (Appset == null)
+            var setting = await _dbContextForRW.AcPriceCheckerSettings.FirstOrDefaultAsync(x => x.Id == model.Id);
+            if (setting == null)
             {
                 throw new InvalidOperationException("Setting table id 1 is not found!!!");
             }
 
-            Appset.LogoFilePath = string.IsNullOrEmpty(model.LogoFilePath) ? Appset.LogoFilePath : model.LogoFilePath;
-            Appset.ThemeName = string.IsNullOrEmpty(model.ThemeName) ? Appset.ThemeName : model.ThemeName;
-            Appset.VideoFilePath = string.IsNullOrEmpty(model.VideoFilePath) ? Appset.VideoFilePath : model.VideoFilePath;
-            Appset.PlaybackVideoIdleTimeout = (model.PlaybackVideoIdleTimeout == 0) ? Appset.PlaybackVideoIdleTimeout : model.PlaybackVideoIdleTimeout;
-            Appset.IsPlaybackVideoActive = model.IsPlaybackVideoActive;
-            Appset.IsPopUpModalImageActive = model.IsPopUpModalImageActive;
-            Appset.PopModalFontSize = string.IsNullOrEmpty(model.PopModalFontSize) ? Appset.PopModalFontSize : model.PopModalFontSize;
-            Appset.PopModalPriceFontSize = string.IsNullOrEmpty(model.PopModalPriceFontSize) ? Appset.PopModalPriceFontSize : model.PopModalPriceFontSize;
-            Appset.PopUpModalIdleTimeout = model.PopUpModalIdleTimeout == 0 ? Appset.PopUpModalIdleTimeout : model.PopUpModalIdleTimeout;
+            setting.LogoFilePath = string.IsNullOrEmpty(model.LogoFilePath) ? setting.LogoFilePath : model.LogoFilePath;
+            setting.ThemeName = string.IsNullOrEmpty(model.ThemeName) ? setting.ThemeName : model.ThemeName;
+            setting.VideoFilePath = string.IsNullOrEmpty(model.VideoFilePath) ? setting.VideoFilePath : model.VideoFilePath;
+            setting.PlaybackVideoIdleTimeout = (model.PlaybackVideoIdleTimeout == 0) ? setting.PlaybackVideoIdleTimeout : model.PlaybackVideoIdleTimeout;
+            setting.IsPlaybackVideoActive = model.IsPlaybackVideoActive;
+            setting.IsPopUpModalImageActive = model.IsPopUpModalImageActive;
+            setting.PopModalFontSize = string.IsNullOrEmpty(model.PopModalFontSize) ? setting.PopModalFontSize : model.PopModalFontSize;
+            setting.PopModalPriceFontSize = string.IsNullOrEmpty(model.PopModalPriceFontSize) ? setting.PopModalPriceFontSize : model.PopModalPriceFontSize;
+            setting.PopUpModalIdleTimeout = model.PopUpModalIdleTimeout == 0 ? setting.PopUpModalIdleTimeout : model.PopUpModalIdleTimeout;
 
 
-            _dbContextForRW.AcPriceCheckerSettings.Update(Appset);
+            _dbContextForRW.AcPriceCheckerSettings.Update(setting);
             await _dbContextForRW.SaveChangesAsync();
             return model;
         }
@@ -116,25 +115,25 @@ namespace SmartPriceChecker.Repository
         /// </summary>
         public async Task<SettingsViewModel> Reset(SettingsViewModel model)
         {
-            var Appset = await _dbContextForRW.AcPriceCheckerSettings.FirstOrDefaultAsync(x => x.Id == model.Id);
-            if (Appset == null)
+            var setting = await _dbContextForRW.AcPriceCheckerSettings.FirstOrDefaultAsync(x => x.Id == model.Id);
+            if (setting == null)
             {
                 throw new InvalidOperationException("Setting table id 1 is not found!!!");
             }
 
-            Appset.LogoFilePath = (model.LogoFilePath == "_reset") ? null : Appset.LogoFilePath;
-            Appset.ThemeName = (model.ThemeName == "_reset") ? null : Appset.ThemeName;
-            Appset.VideoFilePath = (model.VideoFilePath == "_reset") ? null : Appset.VideoFilePath;
-            Appset.PlaybackVideoIdleTimeout = (model.VideoFilePath == "_reset") ? 4 : Appset.PlaybackVideoIdleTimeout;
-            Appset.IsPlaybackVideoActive = (model.VideoFilePath == "_reset") ? true : Appset.IsPlaybackVideoActive;
+            setting.LogoFilePath = (model.LogoFilePath == "_reset") ? null : setting.LogoFilePath;
+            setting.ThemeName = (model.ThemeName == "_reset") ? null : setting.ThemeName;
+            setting.VideoFilePath = (model.VideoFilePath == "_reset") ? null : setting.VideoFilePath;
+            setting.PlaybackVideoIdleTimeout = (model.VideoFilePath == "_reset") ? 4 : setting.PlaybackVideoIdleTimeout;
+            setting.IsPlaybackVideoActive = (model.VideoFilePath == "_reset") ? true : setting.IsPlaybackVideoActive;
                             
-            Appset.PopModalFontSize = (model.PopModalFontSize == "_reset") ? "30" : Appset.PopModalFontSize;
+            setting.PopModalFontSize = (model.PopModalFontSize == "_reset") ? "30" : setting.PopModalFontSize;
             // The price font size alone is also reset when only PopModalPriceFontSize is "_reset".
-            Appset.PopModalPriceFontSize = (model.PopModalFontSize == "_reset" || model.PopModalPriceFontSize == "_reset") ? "30" : Appset.PopModalPriceFontSize;
-            Appset.PopUpModalIdleTimeout = (model.PopModalFontSize == "_reset") ? 4 : Appset.PopUpModalIdleTimeout;
-            Appset.IsPopUpModalImageActive = (model.PopModalFontSize == "_reset") ? true : Appset.IsPopUpModalImageActive;
+            setting.PopModalPriceFontSize = (model.PopModalFontSize == "_reset" || model.PopModalPriceFontSize == "_reset") ? "30" : setting.PopModalPriceFontSize;
+            setting.PopUpModalIdleTimeout = (model.PopModalFontSize == "_reset") ? 4 : setting.PopUpModalIdleTimeout;
+            setting.IsPopUpModalImageActive = (model.PopModalFontSize == "_reset") ? true : setting.IsPopUpModalImageActive;
 
-            _dbContextForRW.AcPriceCheckerSettings.Update(Appset);
+            _dbContextForRW.AcPriceCheckerSettings.Update(setting);
             await _dbContextForRW.SaveChangesAsync();
             return model;
         }
@@ -148,25 +147,25 @@ namespace SmartPriceChecker.Repository
             {
                 throw new ArgumentException("id");
             }
-            var stockCategory = await _dbContextForRW.AcPriceCheckerSettings.Include(x=>x.carouselImage)
+            var setting = await _dbContextForRW.AcPriceCheckerSettings.Include(x=>x.carouselImage)
                 .FirstOrDefaultAsync(x => x.Id == id);
             SettingsViewModel model = new SettingsViewModel();
-            if (stockCategory != null)
+            if (setting != null)
             {
                 model = new SettingsViewModel
                 {
-                    Id = stockCategory.Id,
-                    LogoFilePath = stockCategory.LogoFilePath,
-                    ThemeName = stockCategory.ThemeName,
-                    VideoFilePath = stockCategory.VideoFilePath,
-                    PlaybackVideoIdleTimeout = stockCategory.PlaybackVideoIdleTimeout,
-                    IsPlaybackVideoActive = stockCategory.IsPlaybackVideoActive,
-                    IsPopUpModalImageActive = stockCategory.IsPopUpModalImageActive,
-                    PopModalFontSize = stockCategory.PopModalFontSize,
-                    PopModalPriceFontSize =stockCategory.PopModalPriceFontSize,
+                    Id = setting.Id,
+                    LogoFilePath = setting.LogoFilePath,
+                    ThemeName = setting.ThemeName,
+                    VideoFilePath = setting.VideoFilePath,
+                    PlaybackVideoIdleTimeout = setting.PlaybackVideoIdleTimeout,
+                    IsPlaybackVideoActive = setting.IsPlaybackVideoActive,
+                    IsPopUpModalImageActive = setting.IsPopUpModalImageActive,
+                    PopModalFontSize = setting.PopModalFontSize,
+                    PopModalPriceFontSize =setting.PopModalPriceFontSize,
 
-                    PopUpModalIdleTimeout = stockCategory.PopUpModalIdleTimeout,
-                    CarouselImages = stockCategory.carouselImage.Select(g => new CarouselImageViewModel
+                    PopUpModalIdleTimeout = setting.PopUpModalIdleTimeout,
+                    CarouselImages = setting.carouselImage.Select(g => new CarouselImageViewModel
                     {
                         Id = g.Id,
                         Name = g.Name,
@@ -228,8 +227,7 @@ namespace SmartPriceChecker.Repository
         /// </summary>
         public async Task DeleteCarouselImage(int settingId)
         {
-            List<AcPriceCheckerCarouselImage> carouselRow = new List<AcPriceCheckerCarouselImage>();
-            carouselRow = await _dbContextForRW.AcPriceCheckerCarouselImage.ToListAsync();
+            List<AcPriceCheckerCarouselImage> carouselRow = await _dbContextForRW.AcPriceCheckerCarouselImage.ToListAsync();
             foreach (var row in carouselRow)
             {
                 if (row.SettingId == settingId)
