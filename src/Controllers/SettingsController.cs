@@ -79,9 +79,9 @@ namespace SmartPriceChecker.Controllers
                 string imagePath = "/upload/images/";
                 string uploadPath = _webHostEnvironment.WebRootPath + imagePath;
 
-                if (!System.IO.Directory.Exists(uploadPath))
+                if (!Directory.Exists(uploadPath))
                 {
-                    System.IO.Directory.CreateDirectory(uploadPath);
+                    Directory.CreateDirectory(uploadPath);
                 }
 
                 var uniqFileName = Guid.NewGuid().ToString();
@@ -96,7 +96,7 @@ namespace SmartPriceChecker.Controllers
                 }
             }
 
-            vm.LogoFilePath =  filePath.ToString();
+            vm.LogoFilePath =  filePath;
             vm.IsPlaybackVideoActive = data.IsPlaybackVideoActive;
             vm.IsPopUpModalImageActive = data.IsPopUpModalImageActive;
 
@@ -198,15 +198,15 @@ namespace SmartPriceChecker.Controllers
 
         private async Task<string> UploadImage(string folderPath, IFormFile file)
         {
-            string filePath = Path.Combine(_webHostEnvironment.WebRootPath, folderPath);
+            string serverFolder = Path.Combine(_webHostEnvironment.WebRootPath, folderPath);
             folderPath = folderPath + Guid.NewGuid().ToString() + "_" + Path.GetFileName(file.FileName);
 
-            string serverFolder = Path.Combine(_webHostEnvironment.WebRootPath, folderPath);
-            if (!Directory.Exists(filePath))
+            string serverFilePath = Path.Combine(_webHostEnvironment.WebRootPath, folderPath);
+            if (!Directory.Exists(serverFolder))
             {
-                Directory.CreateDirectory(filePath);
+                Directory.CreateDirectory(serverFolder);
             }
-            using (var fileStream = new FileStream(serverFolder, FileMode.Create))
+            using (var fileStream = new FileStream(serverFilePath, FileMode.Create))
             {
                 await file.CopyToAsync(fileStream);
             }
@@ -237,19 +237,19 @@ namespace SmartPriceChecker.Controllers
 
             if (file != null && file.Length > 0)
             {
-                string imagePath = "/upload/video/";
-                string uploadPath = _webHostEnvironment.WebRootPath + imagePath;
+                string videoPath = "/upload/video/";
+                string uploadPath = _webHostEnvironment.WebRootPath + videoPath;
 
-                if (!System.IO.Directory.Exists(uploadPath))
+                if (!Directory.Exists(uploadPath))
                 {
-                    System.IO.Directory.CreateDirectory(uploadPath);
+                    Directory.CreateDirectory(uploadPath);
                 }
 
                 var uniqFileName = Guid.NewGuid().ToString();
 
                 string filename = Path.GetFileName(uniqFileName + "." + file.FileName.Split(".").Last().ToLower());
                 string fullPath = uploadPath + filename;
-                filePath = Path.Combine(imagePath, filename);
+                filePath = Path.Combine(videoPath, filename);
 
                 using (var fileStream = new FileStream(fullPath, FileMode.Create))
                 {
@@ -258,7 +258,7 @@ namespace SmartPriceChecker.Controllers
 
             }
 
-            vm.VideoFilePath = filePath.ToString();
+            vm.VideoFilePath = filePath;
             vm.IsPopUpModalImageActive = (await _settingsRepository.GetAsync(1)).IsPopUpModalImageActive;
             await _settingsRepository.Update(vm);
             return RedirectToAction(nameof(UpdatePlaybackVideo),new { vm, isSuccess = true});
