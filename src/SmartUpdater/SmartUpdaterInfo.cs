@@ -339,7 +339,7 @@ namespace SmartPriceChecker.SmartUpdater
         /// </summary>
         private static string GetSystemCurrentVersionWithBuildNumber()
         {
-            string _doneResult = string.Empty;
+            string currentVersion = string.Empty;
 
             IConfigurationRoot config = new ConfigurationBuilder().AddJsonFile("appsettings.json").Build();
             string connectionStr = config.GetConnectionString("DynaMod").ToString();
@@ -359,7 +359,7 @@ namespace SmartPriceChecker.SmartUpdater
 
                     if (dt.Rows.Count > 0)
                     {
-                        _doneResult = String.Format("{0} Build {1}",
+                        currentVersion = String.Format("{0} Build {1}",
                                                     dt.Rows[0]["SystemVersion"].ToString(),
                                                     dt.Rows[0]["SystemBuildNumber"].ToString());
                     }
@@ -367,7 +367,7 @@ namespace SmartPriceChecker.SmartUpdater
                     {
                         // With no row, the application's own version is used. Only registrations
                         // newer than the application then count as pending.
-                        _doneResult = string.Format("{0} Build {1}", SmartUpdaterInfo.ProductVersion, SmartUpdaterInfo.ProductBuild);
+                        currentVersion = string.Format("{0} Build {1}", SmartUpdaterInfo.ProductVersion, SmartUpdaterInfo.ProductBuild);
                     }
                 }
                 catch (Exception ex)
@@ -379,7 +379,7 @@ namespace SmartPriceChecker.SmartUpdater
                     conn.Close();
                 }
             }
-            return _doneResult;
+            return currentVersion;
         }
 
         /// <summary>
@@ -455,7 +455,7 @@ namespace SmartPriceChecker.SmartUpdater
             // Index 0 holds a VersionStatus name and index 1 holds the database version text or
             // "Unknown". On an exception both entries remain null, and no branch in VersionControl
             // matches null.
-            string[] _doneResult = new string[2];
+            string[] versionInfo = new string[2];
 
             IConfigurationRoot config = new ConfigurationBuilder().AddJsonFile("appsettings.json").Build();
             string connectionStr = config.GetConnectionString("DynaMod").ToString();
@@ -503,32 +503,32 @@ namespace SmartPriceChecker.SmartUpdater
                             if ((DBSystemVersion < Convert.ToDecimal(SmartUpdaterInfo.ProductVersion)) ||
                                 (DBSystemVersion == Convert.ToDecimal(SmartUpdaterInfo.ProductVersion) && DBSystemBuildNumber < Convert.ToDecimal(SmartUpdaterInfo.ProductBuild)))
                             {
-                                _doneResult[0] = SmartUpdaterInfo.VersionStatus.DatabaseNotUpdate.ToString();
+                                versionInfo[0] = SmartUpdaterInfo.VersionStatus.DatabaseNotUpdate.ToString();
                             }
                             else if (DBSystemVersion == Convert.ToDecimal(SmartUpdaterInfo.ProductVersion) &&
                                 DBSystemBuildNumber == Convert.ToDecimal(SmartUpdaterInfo.ProductBuild))
                             {
-                                _doneResult[0] = SmartUpdaterInfo.VersionStatus.DatabaseAndApplicationMatch.ToString();
+                                versionInfo[0] = SmartUpdaterInfo.VersionStatus.DatabaseAndApplicationMatch.ToString();
                             }
                             else
                             {
-                                _doneResult[0] = SmartUpdaterInfo.VersionStatus.ApplicationNotUpdate.ToString();
+                                versionInfo[0] = SmartUpdaterInfo.VersionStatus.ApplicationNotUpdate.ToString();
                             }
 
-                            _doneResult[1] = String.Format("{0} Build {1}",
+                            versionInfo[1] = String.Format("{0} Build {1}",
                                                            dt1.Rows[0]["SystemVersion"].ToString(),
                                                            dt1.Rows[0]["SystemBuildNumber"].ToString());
                         }
                         else
                         {
-                            _doneResult[0] = SmartUpdaterInfo.VersionStatus.VersionNotFound.ToString();
-                            _doneResult[1] = "Unknown";
+                            versionInfo[0] = SmartUpdaterInfo.VersionStatus.VersionNotFound.ToString();
+                            versionInfo[1] = "Unknown";
                         }
                     }
                     else
                     {
-                        _doneResult[0] = SmartUpdaterInfo.VersionStatus.VersionNotFound.ToString();
-                        _doneResult[1] = "Unknown";
+                        versionInfo[0] = SmartUpdaterInfo.VersionStatus.VersionNotFound.ToString();
+                        versionInfo[1] = "Unknown";
                     }
                 }
                 catch (Exception ex)
@@ -540,7 +540,7 @@ namespace SmartPriceChecker.SmartUpdater
                     conn.Close();
                 }
             }
-            return _doneResult;
+            return versionInfo;
         }
 
         /// <summary>
@@ -552,13 +552,13 @@ namespace SmartPriceChecker.SmartUpdater
             {
                 #region Check Database Version ###################################
 
-                string[] _isRightVersion = VersionChecking();
+                string[] versionInfo = VersionChecking();
                 StringBuilder sb = new StringBuilder();
 
-                if (_isRightVersion[0] == SmartUpdaterInfo.VersionStatus.DatabaseNotUpdate.ToString())
+                if (versionInfo[0] == SmartUpdaterInfo.VersionStatus.DatabaseNotUpdate.ToString())
                 {
                     sb.AppendFormat("The login database is not updated.{0}{0}", Environment.NewLine);
-                    sb.AppendFormat("Database version: {0}{1}", _isRightVersion[1], Environment.NewLine);
+                    sb.AppendFormat("Database version: {0}{1}", versionInfo[1], Environment.NewLine);
                     sb.AppendFormat("Application version: {0} Build {1}{2}{2}", SmartUpdaterInfo.ProductVersion, SmartUpdaterInfo.ProductBuild, Environment.NewLine);
                     sb.AppendFormat("Do you want to perform database upgrade now?{0}{0}{0}", Environment.NewLine);
                     sb.AppendLine("*WARNING*");
@@ -582,7 +582,7 @@ namespace SmartPriceChecker.SmartUpdater
                         sb.Clear();
 
                         sb.AppendFormat("Unable to login to database that is not match with the application version.{0}{0}", Environment.NewLine);
-                        sb.AppendFormat("Database version: {0}{1}", _isRightVersion[1].ToString(), Environment.NewLine);
+                        sb.AppendFormat("Database version: {0}{1}", versionInfo[1].ToString(), Environment.NewLine);
                         sb.AppendFormat("Application version: {0} Build {1}{2}{2}", SmartUpdaterInfo.ProductVersion, SmartUpdaterInfo.ProductBuild, Environment.NewLine);
                         sb.AppendLine("Please perform database upgrade.");
                         Console.WriteLine(sb.ToString(), "Database Not Updated");
@@ -593,12 +593,12 @@ namespace SmartPriceChecker.SmartUpdater
 
                     }
                 }
-                else if (_isRightVersion[0] == SmartUpdaterInfo.VersionStatus.ApplicationNotUpdate.ToString())
+                else if (versionInfo[0] == SmartUpdaterInfo.VersionStatus.ApplicationNotUpdate.ToString())
                 {
                     sb.Clear();
 
                     sb.AppendFormat("The application is not updated.{0}{0}", Environment.NewLine);
-                    sb.AppendFormat("Database version: {0}{1}", _isRightVersion[1].ToString(), Environment.NewLine);
+                    sb.AppendFormat("Database version: {0}{1}", versionInfo[1].ToString(), Environment.NewLine);
                     sb.AppendFormat("Application version: {0} Build {1}{2}{2}", SmartUpdaterInfo.ProductVersion, SmartUpdaterInfo.ProductBuild, Environment.NewLine);
                     sb.AppendLine("Do you want to perform system upgrade now?");
 
@@ -619,19 +619,19 @@ namespace SmartPriceChecker.SmartUpdater
                     {
                         Console.WriteLine("Unable to login to database that is not match with the application version.");
                         Console.WriteLine();
-                        Console.WriteLine("Database version: " + _isRightVersion[1].ToString());
-                        Console.WriteLine("Application version: 2023.1 Build0000");
+                        Console.WriteLine("Database version: " + versionInfo[1].ToString());
+                        Console.WriteLine("Application version: " + SmartUpdaterInfo.ProductVersion + " Build" + SmartUpdaterInfo.ProductBuild);
                         Console.WriteLine();
                         Console.WriteLine("Please perform system upgrade.");
                         Environment.Exit(0); //auto shutdown
                     }
                 }
-                else if (_isRightVersion[0] == SmartUpdaterInfo.VersionStatus.VersionNotFound.ToString())
+                else if (versionInfo[0] == SmartUpdaterInfo.VersionStatus.VersionNotFound.ToString())
                 {
                     // VersionNotFound needs RegisterScript first. VersionChecking registers
                     // scripts only when a version row exists.
                     Console.WriteLine("The login database is not updated.\n\n Database version: {0}\n Application version: {1} Build{2} \n\n Do you want to perform database upgrade now? \n\n\n WARNING \n Please make sure all related product is compatible with the new database version, other product might encounter error if the database version is not compatible, user is also recommended to back up their database before performing database upgrade if user is unsure about the product compatibility.",
-                        _isRightVersion[1].ToString(),
+                        versionInfo[1].ToString(),
                         SmartUpdaterInfo.ProductVersion,
                         SmartUpdaterInfo.ProductBuild);
                     Console.Write("Enter 'Y' to perform database upgrade or any other key to exit: ");
@@ -648,8 +648,8 @@ namespace SmartPriceChecker.SmartUpdater
                     {
 
                         Console.WriteLine("Unable to login to database that is not match with the application version.\n");
-                        Console.WriteLine("Database version: " + _isRightVersion[1].ToString());
-                        Console.WriteLine("Application version: 2023.1 Build0000\n");
+                        Console.WriteLine("Database version: " + versionInfo[1].ToString());
+                        Console.WriteLine("Application version: " + SmartUpdaterInfo.ProductVersion + " Build" + SmartUpdaterInfo.ProductBuild + "\n");
                         Console.WriteLine("Please perform database upgrade.");
                         Environment.Exit(0);
                         System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo { FileName = Assembly.GetEntryAssembly().Location, UseShellExecute = true });
@@ -663,13 +663,13 @@ namespace SmartPriceChecker.SmartUpdater
 
                 // Every path that does not exit reaches this re-check, including an initial match
                 // and a finished upgrade. Any status other than a match ends the program.
-                var _verifyUpgrade = VersionChecking();
-                if (_verifyUpgrade[0] != SmartUpdaterInfo.VersionStatus.DatabaseAndApplicationMatch.ToString())
+                var newVersionInfo = VersionChecking();
+                if (newVersionInfo[0] != SmartUpdaterInfo.VersionStatus.DatabaseAndApplicationMatch.ToString())
                 {
                     Console.WriteLine("Unable to login to database that is not match with the application version.");
                     Console.WriteLine();
-                    Console.WriteLine("Database version: " + _verifyUpgrade[1].ToString());
-                    Console.WriteLine("Application version: 2023.1 Build0000");
+                    Console.WriteLine("Database version: " + newVersionInfo[1].ToString());
+                    Console.WriteLine("Application version: " + SmartUpdaterInfo.ProductVersion + " Build" + SmartUpdaterInfo.ProductBuild);
                     Console.WriteLine();
                     Console.WriteLine("Please contact your system admin.");
                     Environment.Exit(0); //auto shutdown
@@ -845,16 +845,16 @@ namespace SmartPriceChecker.SmartUpdater
                             int processNo = 1;
                             int totalProcess = sqlStatments.Length;
 
-                            Console.WriteLine("Please wait while system perform upgrading of database... [{0}/{1}]", processNo.ToString(), totalProcess.ToString());
+                            Console.WriteLine("Please wait while system perform upgrading of database... [{0}/{1}]", processNo, totalProcess);
 
                             foreach (string sql in sqlStatments)
                             {
-                                Console.WriteLine("Please wait while system perform upgrading of database... [{0}/{1}]", processNo.ToString(), totalProcess.ToString());
+                                Console.WriteLine("Please wait while system perform upgrading of database... [{0}/{1}]", processNo, totalProcess);
 
                                 // Splitting leaves empty pieces, for example before a leading GO
                                 // or after a trailing one. Those pieces are skipped, but processNo
                                 // still counts them.
-                                if (sql.ToString() != string.Empty)
+                                if (sql != string.Empty)
                                 {
                                     try
                                     {
